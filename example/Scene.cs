@@ -39,8 +39,9 @@ public static class Scene
     {
         var scene = Build();
         var robot = scene[0].GetComponent<RobotAgent>();
+        var frames = int.Parse(args[0]);
         Time.deltaTime = 0.02f;
-        for (int frame = 0; frame < int.Parse(args[0]); frame++) {
+        for (int frame = 0; frame < frames; frame++) {
             foreach (var gameObject in scene) {
                 gameObject.SendMessage("Update");
             }
