@@ -94,6 +94,7 @@ public class RobotAgent : Agent
           if (elem[i].localEulerAngles.z > 90f && elem[i].localEulerAngles.z < 270f) {
               print("end angle");
               EndEpisode();   
+              return;
           }
         }
 

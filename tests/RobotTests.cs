@@ -72,7 +72,7 @@ public class RobotTests
 
         Act(new float[8]);
 
-        Assert.StartsWith("end " + reason, output.ToString());
+        Assert.Equal("end " + reason + Environment.NewLine, output.ToString());
         Assert.Equal(new Vector3(0, 1.2f, 0), Robot.transform.position);
         Assert.Equal(0, Robot.elem[4].localEulerAngles.z);
     }
