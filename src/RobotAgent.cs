@@ -107,7 +107,7 @@ public class RobotAgent : Agent
         } else if (ground) {
             print("end ground");
             EndEpisode();
-        } else if (distance < -1*4 && distance > -1*6) {
+        } else if (distance < -4 && distance > -6) {
             SetReward(1);
             print(1);
         } else {
